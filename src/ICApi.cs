@@ -222,6 +222,27 @@ namespace TalvoZo
             TxnReqXml = null;
             TxnRepXml = null;
         }
+
+        /// <summary>
+        /// The 85 characters the card signs for its TAC and the 7020 transfer sends: Stan(10)
+        /// TxnNo(7) PaymentType(5) IdnBan(10) PaymentDeadline(8) TaxNo(9) TaxMonth(6)
+        /// TxnAmount(11) Bank(3) Account(16).
+        /// </summary>
+        internal string GenTxnData()
+        {
+            StringBuilder bDATA = new StringBuilder();
+            bDATA.Append(Stan.PadLeft(10, '0'));
+            bDATA.Append(TxnNo.PadLeft(7, '0'));
+            bDATA.Append(PaymentType.PadLeft(5, '0'));
+            bDATA.Append(IdnBan.PadRight(10, ' '));
+            bDATA.Append(PaymentDeadline.PadLeft(8, '0'));
+            bDATA.Append(TaxNo.PadRight(9, ' '));
+            bDATA.Append(TaxMonth.PadLeft(6, '0'));
+            bDATA.Append(TxnAmount.PadLeft(11, '0'));
+            bDATA.Append(m_TraBank.PadLeft(3, '0'));
+            bDATA.Append(m_TraAccount.PadRight(16, ' '));
+            return Convert.ToString(bDATA);
+        }
         #endregion
 
 

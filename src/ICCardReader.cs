@@ -483,8 +483,7 @@ namespace TalvoZo
             uErrCode = SCardConnect(pContextHandle, sSelectedReaderName, SCARD_SHARE_EXCLUSIVE, ulProto, out pCardHandle, out iActiveProtocol);
             if (uErrCode != SCARD_S_SUCCESS)
             {
-                // The message names SCardTransmit although the failing call is SCardConnect.
-                sErrMessage = string.Format("SCardTransmit() Error. Cause: {0}", GetErrorMessage(uErrCode));
+                sErrMessage = string.Format("SCardConnect() Error. Cause: {0}", GetErrorMessage(uErrCode));
                 return -1;
             }
             return 0;

@@ -178,6 +178,7 @@ namespace TalvoZo
         public byte[] bDATA { get { return bData; } set { bData = value; } }
         public string ClientVersion { set { clientVersion = value; } }
         public string RepNKey { get { return respNKey; } }
+        public string SessionKey { get { return sKey; } }
         public byte[] RepData { get { return respData; } }
         public string RepDataStr { get { return respDataString; } }
         public string RepRcode { get { return respRcode; } }

@@ -136,7 +136,7 @@ namespace TalvoZo
                     STAN = values[1];
                     TxnNo = values[2].ToString();
                     LLastSTAN = values[5].ToString();
-                    LTranAmt = values[6].ToString();
+                    LTranAmt = values[7].ToString();
 
                     m_ICApi.Stan = string.Copy(STAN);
                     // The 16-character field is divided by 100 with integer division and padded to
@@ -192,12 +192,16 @@ namespace TalvoZo
         private void btnOK_Click(object sender, EventArgs e)
         {            
             _dialog_result = isNeedPay ? (int)DialogResult.OK : (int)DialogResult.Ignore;
+            // Set here too: Mono raises FormClosing for the button's own DialogResult before this
+            // handler runs, and ShowDialog returns the last DialogResult set.
+            this.DialogResult = (DialogResult)_dialog_result;
             this.Close();
         }
 
         private void btnCancel_Click(object sender, EventArgs e)
         {
             _dialog_result = (int)DialogResult.Cancel;
+            this.DialogResult = DialogResult.Cancel;
             this.Close();
         }
         
