@@ -8,8 +8,8 @@ namespace TalvoZo
 
     public class frmQryVerifyPIN : Form
     {
-        private ICApi m_ICApi { get; set; }
-        private ICCardReader m_Reader { get; set; }
+        protected ICApi m_ICApi { get; set; }
+        protected ICCardReader m_Reader { get; set; }
 
         private const int CP_NOCLOSE_BUTTON = 512;
         private IContainer components;
@@ -31,8 +31,8 @@ namespace TalvoZo
             get
             {
                 CreateParams createParams = base.CreateParams;
-                // No close button: the dialog ends only after the card has been read or through
-                // Cancel.
+                // No close button: the dialog ends only after the card has taken the PIN or
+                // through Cancel.
                 createParams.ClassStyle = createParams.ClassStyle | CP_NOCLOSE_BUTTON;
                 return createParams;
             }
@@ -55,7 +55,7 @@ namespace TalvoZo
             this.btnCancel.Text = CultureInfo.GetLanMessage(CultureInfo.UI.sCancel, this.m_ICApi.Language);
         }
 
-        private void ShowAttention(string message)
+        protected void ShowAttention(string message)
         {
             MessageBox.Show(message,
                 CultureInfo.GetLanMessage(CultureInfo.UI.sDESC_ATTENTION, this.m_ICApi.Language),
@@ -64,8 +64,8 @@ namespace TalvoZo
 
         private void btnOK_Click(object sender, EventArgs e)
         {
-            // Every failure below returns with the dialog still open, so the user can retry or
-            // cancel.
+            // A bad length, a wrong PIN or a card error keeps the dialog open, so the user can
+            // retry or cancel.
             string pin;
             if (!this.m_ICApi.Validate_Text(this.txtPassword, out pin) || pin.Length < 6 || pin.Length > 12)
             {
@@ -92,16 +92,26 @@ namespace TalvoZo
                 return;
             }
 
-            // The accounts that frmQryConfirmIC offers come from EF1001.
+            if (this.AfterPIN())
+            {
+                this.DialogResult = DialogResult.OK;
+                this.Close();
+            }
+        }
+
+        /// <summary>
+        /// Runs once the card has taken the PIN; false keeps the dialog open, or it has closed
+        /// it already. Here EF1001 is read: frmQryConfirmIC offers its accounts.
+        /// </summary>
+        protected virtual bool AfterPIN()
+        {
             if (this.m_Reader.ReadRecord_1001(ref this.m_Reader.uErrCode, ref this.m_Reader.sErrMessage) != 0)
             {
                 this.ShowAttention(CultureInfo.GetLanMessage(CultureInfo.UI.sERROR_ATM_ACCOUNT, this.m_ICApi.Language)
                     + "\r\n" + this.m_Reader.sErrMessage);
-                return;
+                return false;
             }
-
-            this.DialogResult = DialogResult.OK;
-            this.Close();
+            return true;
         }
 
         private void btnClear_Click(object sender, EventArgs e)

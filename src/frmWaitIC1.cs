@@ -13,7 +13,7 @@ namespace TalvoZo
     public class frmWaitIC1 : Form
     {
         private const int CP_NOCLOSE_BUTTON = 512;
-        private ICApi m_ICApi;
+        protected ICApi m_ICApi;
         private BackgroundWorker m_Worker;
         private bool IsTaskCompleted;
         private bool IsTaskSucceeded;
@@ -31,7 +31,7 @@ namespace TalvoZo
             get
             {
                 CreateParams createParams = base.CreateParams;
-                // The query must run to the end, so the close button is disabled.
+                // The exchange must run to the end, so the close button is disabled.
                 createParams.ClassStyle = createParams.ClassStyle | CP_NOCLOSE_BUTTON;
                 return createParams;
             }
@@ -53,7 +53,7 @@ namespace TalvoZo
         {
             this.lblCYBERIO.Text = CultureInfo.GetLanMessage(CultureInfo.UI.sCYBERIO, this.m_ICApi.Language);
             this.Text = CultureInfo.GetLanMessage(CultureInfo.UI.sProcess, this.m_ICApi.Language);
-            this.lblWait.Text = CultureInfo.GetLanMessage(CultureInfo.UI.sWaitValidation, this.m_ICApi.Language);
+            this.lblWait.Text = CultureInfo.GetLanMessage(this.WaitText, this.m_ICApi.Language);
 
             // Started after the labels are set, so the localized text shows during the call.
             this.m_Worker.RunWorkerAsync();
@@ -61,57 +61,71 @@ namespace TalvoZo
 
         private void bw_DoWork(object sender, DoWorkEventArgs e)
         {
-            // Runs on the worker thread; every failure is recorded here and reported as false.
-            e.Result = false;
+            // Runs on the worker thread; every failure is recorded and reported as false.
             try
             {
-                if (!this.m_ICApi.ValidateVersion())
-                {
-                    this.m_ICApi.MessageCode = ICApi.ErrorCode.URERROR_OTHER_FAILURE;
-                    this.m_ICApi.ErrorMessage = CultureInfo.GetLanMessage(CultureInfo.UI.sERROR_OTHER_VERSION_ERROR, this.m_ICApi.Language);
-                    return;
-                }
-
-                string cause = "";
-                if (!this.m_ICApi.Validate(ref cause))
-                {
-                    this.m_ICApi.MessageCode = ICApi.ErrorCode.URERROR_OTHER_INVALID_PARM;
-                    this.m_ICApi.ErrorMessage = cause;
-                    return;
-                }
-
-                TVApiSpec apiSpec = this.m_ICApi.apiSpec;
-                apiSpec.bDATA = apiSpec.ConvertReqData(this.m_ICApi.GenTaxData());
-                apiSpec.PCODE = CultureInfo.PCODE_ICQRY;
-                apiSpec.ClientVersion = this.m_ICApi.Version;
-                string req = apiSpec.GenerateRequest();
-                // frmQryConfirmIC decrypts the reply with this key.
-                this.m_ICApi.QueryKey = apiSpec.SessionKey;
-                this.m_ICApi.QueryReqXml = new XmlDocument();
-                this.m_ICApi.QueryReqXml.XmlResolver = null;
-                this.m_ICApi.QueryReqXml.LoadXml(req);
-
-                string rep = this.m_ICApi.SendRequest(req);
-                if (string.IsNullOrEmpty(rep))
-                {
-                    this.m_ICApi.MessageCode = ICApi.ErrorCode.URERROR_OTHER_INVALID_PARM;
-                    this.m_ICApi.ErrorMessage = CultureInfo.GetLanMessage(CultureInfo.UI.sERROR_OTHER_HOST_QUERY, this.m_ICApi.Language);
-                    return;
-                }
-
-                // Parsed here so that apiSpec keeps the reply's NKEY, the key of the 7020 request.
-                apiSpec.ParseResponse(rep);
-                this.m_ICApi.QueryRepXml = new XmlDocument();
-                this.m_ICApi.QueryRepXml.XmlResolver = null;
-                this.m_ICApi.QueryRepXml.LoadXml(rep);
-
-                e.Result = true;
+                e.Result = this.Work();
             }
             catch (Exception ex)
             {
                 this.m_ICApi.MessageCode = ICApi.ErrorCode.URERROR_OTHER_FAILURE;
                 this.m_ICApi.ErrorMessage = ex.Message;
+                e.Result = false;
             }
+        }
+
+        protected virtual CultureInfo.UI WaitText
+        {
+            get { return CultureInfo.UI.sWaitValidation; }
+        }
+
+        /// <summary>
+        /// The 7010 query, after the version and input checks. False when it failed, with the
+        /// reason in MessageCode and ErrorMessage.
+        /// </summary>
+        protected virtual bool Work()
+        {
+            if (!this.m_ICApi.ValidateVersion())
+            {
+                this.m_ICApi.MessageCode = ICApi.ErrorCode.URERROR_OTHER_FAILURE;
+                this.m_ICApi.ErrorMessage = CultureInfo.GetLanMessage(CultureInfo.UI.sERROR_OTHER_VERSION_ERROR, this.m_ICApi.Language);
+                return false;
+            }
+
+            string cause = "";
+            if (!this.m_ICApi.Validate(ref cause))
+            {
+                this.m_ICApi.MessageCode = ICApi.ErrorCode.URERROR_OTHER_INVALID_PARM;
+                this.m_ICApi.ErrorMessage = cause;
+                return false;
+            }
+
+            TVApiSpec apiSpec = this.m_ICApi.apiSpec;
+            apiSpec.bDATA = apiSpec.ConvertReqData(this.m_ICApi.GenTaxData());
+            apiSpec.PCODE = CultureInfo.PCODE_ICQRY;
+            apiSpec.ClientVersion = this.m_ICApi.Version;
+            string req = apiSpec.GenerateRequest();
+            // frmQryConfirmIC decrypts the reply with this key.
+            this.m_ICApi.QueryKey = apiSpec.SessionKey;
+            this.m_ICApi.QueryReqXml = new XmlDocument();
+            this.m_ICApi.QueryReqXml.XmlResolver = null;
+            this.m_ICApi.QueryReqXml.LoadXml(req);
+
+            string rep = this.m_ICApi.SendRequest(req);
+            if (string.IsNullOrEmpty(rep))
+            {
+                this.m_ICApi.MessageCode = ICApi.ErrorCode.URERROR_OTHER_INVALID_PARM;
+                this.m_ICApi.ErrorMessage = CultureInfo.GetLanMessage(CultureInfo.UI.sERROR_OTHER_HOST_QUERY, this.m_ICApi.Language);
+                return false;
+            }
+
+            // Parsed here so that apiSpec keeps the reply's NKEY, the key of the 7020 request.
+            apiSpec.ParseResponse(rep);
+            this.m_ICApi.QueryRepXml = new XmlDocument();
+            this.m_ICApi.QueryRepXml.XmlResolver = null;
+            this.m_ICApi.QueryRepXml.LoadXml(rep);
+
+            return true;
         }
 
         private void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
