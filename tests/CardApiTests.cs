@@ -39,6 +39,7 @@ namespace TalvoZo.Tests
             Assert.Matches("^[0-9]{7}$", api.TxnNo);
             Assert.Matches("^[0-9]{6}$", api.AuthCode);
             Assert.Matches("^[0-9]{14}$", api.AuthDatetime);
+            Assert.Contains("Stan: " + stan, api.Dump());
 
             // The same card and amount again: the host names the first payment.
             Assert.Equal(4, Pay(api));

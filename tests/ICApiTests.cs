@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Windows.Forms;
 using Xunit;
 using static TalvoZo.Tests.Ui;
 
@@ -22,7 +24,7 @@ namespace TalvoZo.Tests
                 Click("frmTxnConfirmIC", "btnOK"),
                 Pin("frmTxnVerifyPIN", "123456"),
                 Click("frmResultIC", "btnOK"),
-                Answer(System.Windows.Forms.DialogResult.Yes)));
+                Answer(DialogResult.Yes)));
             Assert.Equal("4001", api.Rcode);
             Assert.Equal("00000001500", api.TxnAmount);
             Assert.Equal("00000001500", api.PayedAmount);
@@ -45,7 +47,7 @@ namespace TalvoZo.Tests
             Assert.Equal(2, Run(() => api.PayTax(),
                 Click("frmReader", "btnOK"),
                 Pin("frmQryVerifyPIN", "654321"),
-                Answer(System.Windows.Forms.DialogResult.OK, shown),
+                Answer(DialogResult.OK, shown),
                 Pin("frmQryVerifyPIN", "123456"),
                 Click("frmQryConfirmIC", "btnCancel")));
             Assert.Contains("6608", shown[0]);
@@ -54,11 +56,29 @@ namespace TalvoZo.Tests
         }
 
         [Fact]
-        public void CancelOnTheReaderListReturnsTwo()
+        public void CancelOnTheReaderListOrWhileWaitingForTheCardReturnsTwo()
         {
             ICApi api = NewTax(new ICApi(), "00000000900");
             Assert.Equal(2, Run(() => api.PayTax(), Click("frmReader", "btnCancel")));
             Assert.Equal("The user cancels the selection card reader", api.GetMessage(api.MessageCode));
+
+            // Without the card file the reader stand-in is empty.
+            string waiting = null;
+            Environment.SetEnvironmentVariable("WINSCARD_CARD", "/nonexistent/card.txt");
+            try
+            {
+                Assert.Equal(2, Run(() => api.PayTax(), Click("frmReader", "btnOK"), new Step("frmChkCardInsert", f =>
+                {
+                    waiting = Find<Label>(f, "lblMessage").Text;
+                    Find<Button>(f, "btnCancel").PerformClick();
+                }, f => Find<ProgressBar>(f, "progressBar1").Value >= 2)));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("WINSCARD_CARD", null);
+            }
+            Assert.StartsWith("To enhance security of online transactions", waiting);
+            Assert.Equal("User Cancellation", api.GetMessage(api.MessageCode));
         }
 
         [Fact]

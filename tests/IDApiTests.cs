@@ -23,6 +23,7 @@ namespace TalvoZo.Tests
             Assert.Matches("^[0-9]{7}$", api.TxnNo);
             Assert.Contains("Receipt", api.TxnReportHTML);
             Assert.Contains("account 0012345678901", api.TxnReportHTML);
+            Assert.Contains("Account: 0012345678901", api.Dump());
 
             bool okEnabled = true;
             Assert.Equal(2, Run(() => api.PayTaxID(), new Step("frmQryConfirmID", f =>

@@ -100,7 +100,7 @@ namespace TalvoZo.Tests
                         // A form is answered on the tick after it showed, once its Load is done.
                         Form seen = shown;
                         shown = top;
-                        if (top == null || top != seen || pending.Count == 0 || pending.Peek().Form != Name(top))
+                        if (top == null || top != seen || pending.Count == 0 || pending.Peek().Form != Name(top) || !pending.Peek().Ready(top))
                         {
                             return;
                         }
@@ -192,11 +192,14 @@ namespace TalvoZo.Tests
     {
         public readonly string Form;
         public readonly Action<Form> Act;
+        public readonly Func<Form, bool> Ready;
 
-        public Step(string form, Action<Form> act)
+        /// <summary>Acts on the form once it shows, or once ready says it may.</summary>
+        public Step(string form, Action<Form> act, Func<Form, bool> ready = null)
         {
             Form = form;
             Act = act;
+            Ready = ready ?? (f => true);
         }
     }
 }
