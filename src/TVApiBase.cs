@@ -129,16 +129,10 @@ namespace TalvoZo
         }
 
         /// <summary>
-        /// The chosen file name when it ends with .htm or .html; otherwise false and empty.
+        /// The file name that the save dialog chose.
         /// </summary>
         public bool Validate_FileName(SaveFileDialog dialog, out string fileName)
         {
-            fileName = string.Empty;
-            if (!dialog.FileName.EndsWith(".htm", StringComparison.OrdinalIgnoreCase) &&
-                !dialog.FileName.EndsWith(".html", StringComparison.OrdinalIgnoreCase))
-            {
-                return false;
-            }
             fileName = dialog.FileName;
             return true;
         }

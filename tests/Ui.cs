@@ -146,12 +146,6 @@ namespace TalvoZo.Tests
             return form.GetType().Name == "MessageBoxForm" ? "MessageBox" : form.Name;
         }
 
-        /// <summary>Sets the text of a form's control, found by Name.</summary>
-        public static Step Type(string form, string control, string text)
-        {
-            return new Step(form, f => Find<Control>(f, control).Text = text);
-        }
-
         /// <summary>Clicks a form's button, found by Name.</summary>
         public static Step Click(string form, string button)
         {
