@@ -45,10 +45,12 @@ namespace TalvoZo
                     Language = "";
                 }
                 // The result fields are cleared first so that the later checks on an empty
-                // ErrorMessage or RcodeDesc only see values set during this call.
+                // ErrorMessage or RcodeDesc only see values set during this call. LastStan starts
+                // as all zeros (no earlier payment) for a reply that does not carry it.
                 MessageCode = 0;
                 ErrorMessage = string.Empty;
                 RcodeDesc = string.Empty;
+                LastStan = "0000000000";
 
                 #region 確認交易資料
                 frmTxnConfirmCard f0 = new frmTxnConfirmCard(this);
@@ -153,6 +155,11 @@ namespace TalvoZo
                 {
                     RcodeDesc = "交易失敗，請稍後再試！" + ex.Message;
                 }
+                MessageCode = ErrorCode.URERROR_OTHER_FAILURE;
+                if (ErrorMessage == string.Empty)
+                {
+                    ErrorMessage = ex.Message;
+                }
                 rtnV = 1;
             }
             return rtnV;
@@ -233,15 +240,17 @@ namespace TalvoZo
                     string statno = string.Empty;
                     string txamt = string.Empty;
                     string authcode = string.Empty;
-                    // A short reply (under 140) only carries Stan, TxnNo and authcode. Only the
-                    // long layout includes the previous transaction fields and the current result
-                    // fields.
+                    // A short reply (under 140) only carries Stan, TxnNo and authcode; Stan and
+                    // TxnNo are kept. Only the long layout includes the previous transaction
+                    // fields and the current result fields.
                     if (bDATALen < 140)
                     {
                         //Stan
                         statno = Encoding.Default.GetString(responseArray, 2, 10);
                         //TxnNo
                         txamt = Encoding.Default.GetString(responseArray, 12, 7);
+                        Stan = statno;
+                        TxnNo = txamt;
 
                         //如果是一般錯誤
                         if (Rcode == ErrorCode.RCODE_9998)
@@ -389,7 +398,7 @@ namespace TalvoZo
                     bDATA.Append(CityID.PadLeft(1, ' '));
                     bDATA.Append(OrgID.PadLeft(2, ' '));
                     bDATA.Append(TownID.PadLeft(2, ' '));
-                    bDATA.Append(TaxAmount.PadLeft(11, '0'));
+                    bDATA.Append(TaxAmount.TrimStart(' ').PadLeft(11, '0'));
                     bDATA.Append(CardIdn.PadLeft(10, '0'));
                     bDATA.Append(CardNo.PadRight(16, ' '));
                     bDATA.Append(ExpiredDate.PadLeft(4, '0'));

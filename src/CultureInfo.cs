@@ -175,6 +175,12 @@ namespace TalvoZo
                 case ERROR_GENTAC:
                     enumMsg = UI.sERROR_GENTAC;
                     break;
+                case ERROR_KEY:
+                    enumMsg = UI.sERROR_KEY;
+                    break;
+                case ERROR_KEYLEN:
+                    enumMsg = UI.sERROR_KEYLEN;
+                    break;
                 case ERROR_PIN_CANCELED:
                     enumMsg = UI.sERROR_PIN_CANCELED;
                     break;
@@ -335,6 +341,10 @@ namespace TalvoZo
                                                 "The user cancels the confirmation of information"};
                 msg[UI.sERROR_GENTAC] = new String[]{"交易序號及TAC值產生失敗",
                                                 "Transaction number and the TAC values of failure"};
+                msg[UI.sERROR_KEY] = new String[]{"無法產生金鑰",
+                                                "Can not generate the key"};
+                msg[UI.sERROR_KEYLEN] = new String[]{"金鑰長度錯誤",
+                                                "Key length error"};
                 msg[UI.sERROR_PIN_CANCELED] = new String[]{"用戶取消密碼驗證",
                                                 "The user cancels the Password Authentication"};
                 msg[UI.sERROR_CARD_DIFF] = new String[]{"非登入時所使用卡片",

@@ -17,7 +17,8 @@ namespace TalvoZo
     {
         /// <summary>
         /// Created fresh in PayTax and always disposed and set to null in its finally block, so it
-        /// does not outlive one payment. LockCard and UnLockCard create one when it is null.
+        /// does not outlive one payment; one that LockCard left is disposed before PayTax replaces
+        /// it. LockCard and UnLockCard create one when it is null.
         /// </summary>
         public ICCardReader m_Reader = null;
 
@@ -269,6 +270,10 @@ namespace TalvoZo
 
                 #region 選擇讀卡機
 
+                if (m_Reader != null)
+                {
+                    m_Reader.Dispose();
+                }
                 m_Reader = new ICCardReader(this);
                 ResetParameter();  //此為清空屬性欄位值
 
@@ -467,8 +472,9 @@ namespace TalvoZo
         public int LockCard()
         {
             // Returns -1 when the reader cannot be initialized, 1 when connecting to a card fails,
-            // and 0 when every listed reader connected. The context is reset to zero first, which
-            // forces a new initialization.
+            // and 0 when every listed reader connected. A card and context that an earlier
+            // LockCard holds are released, then the context is reset to zero, which forces a new
+            // initialization.
             uint dwActiveProtocol = 0;
             string sMessage = string.Empty;
             try
@@ -479,6 +485,8 @@ namespace TalvoZo
                 if (m_Reader == null)
                     m_Reader = new ICCardReader(this);
 
+                if (m_Reader.ContextHandle != IntPtr.Zero)
+                    m_Reader.DisconnectCard(m_Reader.CardHandle, ref dwActiveProtocol, ref sMessage);
                 m_Reader.ContextHandle = IntPtr.Zero;
 
                 //初始化讀卡機裝置

@@ -507,14 +507,16 @@ namespace TalvoZo
             }
             
             // The context is released here as well, so EstablishContext must run again before the
-            // next ConnectCard. ContextHandle and CardHandle keep their old values, so the Zero
-            // checks elsewhere do not see this release.
+            // next ConnectCard. Both handles are then cleared, so the Zero checks elsewhere see
+            // this release.
             uErrCode = SCardReleaseContext(ContextHandle);
             if (uErrCode != SCARD_S_SUCCESS)
             {
                 sErrMessage = string.Format("SCardDisconnect() Error. Cause: {0}", GetErrorMessage(uErrCode));
                 return -1;
             }
+            this.CardHandle = System.IntPtr.Zero;
+            ContextHandle = System.IntPtr.Zero;
 
             return 0;
         }
@@ -777,13 +779,17 @@ namespace TalvoZo
 
             for (int i = 1; i < 11; i++)
             {
-                if (ReadRecord(string.Format("{0:X2}", i), ref RecvBuff, ref StatusWord, ref uErrCode, ref sErrMessage) == 0)
+                // ReadRecord fails on any status but 9000, so the 6602 that ends a card's records
+                // is let through here to the switch.
+                if (ReadRecord(string.Format("{0:X2}", i), ref RecvBuff, ref StatusWord, ref uErrCode, ref sErrMessage) == 0
+                    || StatusWord.Equals("6602"))
                 {
                     switch (StatusWord)
                     {
                         case "9000":
                             break;
                         case "6602":
+                            EF1001 = EF1001_arr.ToArray();
                             if (n > 2)
                                 return 0;
                             else

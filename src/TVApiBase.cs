@@ -152,7 +152,7 @@ namespace TalvoZo
             bDATA.Append(CityID.PadLeft(1, ' '));
             bDATA.Append(OrgID.PadLeft(2, ' '));
             bDATA.Append(TownID.PadLeft(2, ' '));
-            bDATA.Append(TaxAmount.PadLeft(11, '0'));
+            bDATA.Append(TaxAmount.TrimStart(' ').PadLeft(11, '0'));
             bDATA.Append(PaymentDate.PadLeft(8, ' '));
             bDATA.Append(IncomeAmount.Trim() == string.Empty ? IncomeAmount.PadLeft(12, ' ') : IncomeAmount.PadLeft(12, '0'));
             return Convert.ToString(bDATA);

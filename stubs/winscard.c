@@ -8,11 +8,13 @@
  * The card is the text file named by WINSCARD_CARD, else card.txt beside this library; without
  * that file the reader is empty. Lines starting with '#' are skipped; then line 1 is the PIN
  * and lines 2-11 are the EF1001 records 1-10: 1 the bank code, 2 the card key in hex, 3-10
- * accounts; an empty line is a blank record (16 spaces).
+ * accounts; an empty line is a blank record (16 spaces); a card of fewer lines holds fewer
+ * records.
  * The card answers (status word last):
  *   SELECT AID   00A4040008 A000000172950001 00         9000
  *   SELECT EF    00A4020002 1001 (after the AID)        9000
- *   READ RECORD  00B2 nn 04 00, nn 1-10 (after VERIFY)  01 length data 9000
+ *   READ RECORD  00B2 nn 04 00, nn 1-10 (after VERIFY)  01 length data 9000; 6602 past the
+ *                                                       card's last record
  *   VERIFY       0020001008 PIN padded with F           9000; 6608 wrong PIN; 6620 once three
  *                                                       wrong PINs were given in a row
  *   TAC          00E2108055 85 bytes 00 (after VERIFY)  serial number (8) TAC (8) 9000; the
@@ -57,7 +59,7 @@ static const unsigned char AID[] = { 0xA0, 0x00, 0x00, 0x01, 0x72, 0x95, 0x00, 0
 
 static char pin[17];
 static unsigned char record[10][64];
-static int record_len[10];
+static int record_len[10], records;
 static int connected, app_selected, ef_selected, verified, wrong_pins;
 static unsigned long serial;
 
@@ -107,6 +109,7 @@ static int load_card(void)
         n++;
     }
     fclose(f);
+    records = n;
     return n >= 0;
 }
 
@@ -239,6 +242,8 @@ static int answer(const unsigned char *in, int len, unsigned char *out)
                 return status(out, 0, 0x6982);
             if (n < 1 || n > 10)
                 return status(out, 0, 0x6A83);
+            if (n > records)
+                return status(out, 0, 0x6602);
             out[0] = 0x01;
             out[1] = (unsigned char)record_len[n - 1];
             memcpy(out + 2, record[n - 1], record_len[n - 1]);

@@ -53,6 +53,15 @@ namespace TalvoZo.Tests
         }
 
         [Fact]
+        public void PaysAnAmountGivenWithLeadingSpaces()
+        {
+            CardApi api = NewCard();
+            api.TaxAmount = "        1500";
+            Assert.Equal(0, Pay(api));
+            Assert.Equal("1500", api.TxnAmount);
+        }
+
+        [Fact]
         public void RefusesAWrongCardIdnAndAnExpiredCard()
         {
             CardApi api = NewCard();

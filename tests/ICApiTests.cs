@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Windows.Forms;
 using Xunit;
 using static TalvoZo.Tests.Ui;
@@ -92,10 +93,37 @@ namespace TalvoZo.Tests
             Assert.Equal(0, api.UnLockCard());
 
             Assert.Equal(1, new ICApi().UnLockCard());
+
+            // A payment on the object that holds the lock releases it first, and the card is
+            // free once the payment ends.
+            ICApi payer = NewTax(new ICApi(), "00000000900");
+            Assert.Equal(0, payer.LockCard());
+            Assert.Equal(2, Run(() => payer.PayTax(), Click("frmReader", "btnOK"), Click("frmQryVerifyPIN", "btnCancel")));
+            Assert.Equal(0, other.LockCard());
+            Assert.Equal(0, other.UnLockCard());
         }
 
         [Fact]
         public void ReadRecord1001TakesTheBankKeyAndAccountsFromTheCard()
+        {
+            Assert.Equal(new[] { "4", "004", "0123456789ABCDEFFEDCBA9876543210", "0041234567890123", "0049876543210987" }, ReadEF1001());
+
+            // A card with fewer records answers 6602 past its last one.
+            string card = Path.GetTempFileName();
+            File.WriteAllLines(card, new[] { "123456", "004", "0123456789ABCDEFFEDCBA9876543210", "0041234567890123" });
+            Environment.SetEnvironmentVariable("WINSCARD_CARD", card);
+            try
+            {
+                Assert.Equal(new[] { "3", "004", "0123456789ABCDEFFEDCBA9876543210", "0041234567890123" }, ReadEF1001());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("WINSCARD_CARD", null);
+                File.Delete(card);
+            }
+        }
+
+        static string[] ReadEF1001()
         {
             using (ICCardReader reader = new ICCardReader(new ICApi()))
             {
@@ -108,7 +136,7 @@ namespace TalvoZo.Tests
                 Assert.Equal(0, reader.VerifyPIN("123456", ref recv, ref sw, ref code, ref message));
 
                 Assert.Equal(0, reader.ReadRecord_1001(ref code, ref message));
-                Assert.Equal(new[] { "4", "004", "0123456789ABCDEFFEDCBA9876543210", "0041234567890123", "0049876543210987" }, reader.EF1001);
+                return reader.EF1001;
             }
         }
     }

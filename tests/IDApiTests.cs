@@ -36,6 +36,17 @@ namespace TalvoZo.Tests
         }
 
         [Fact]
+        public void PaysAnAmountGivenWithLeadingSpaces()
+        {
+            IDApi api = NewTax(new IDApi(), "        1500");
+            Assert.Equal(0, Run(() => api.PayTaxID(),
+                Enter("frmQryConfirmID", "txtAccount", "0012345678901", "btnOK"),
+                Click("frmResultID", "btnOK"),
+                Answer(DialogResult.Yes)));
+            Assert.Equal("00000001500", api.PayedAmount);
+        }
+
+        [Fact]
         public void AnAccountWithLettersIsRefusedAndTheDialogStays()
         {
             IDApi api = NewTax(new IDApi(), "800");

@@ -56,9 +56,9 @@ namespace TalvoZo.form
                 return;
             }
             long temp = 0;
-            // Parsing only checks the format. Sixteen digits always fit in a long, so a
-            // length-valid account cannot overflow.
-            if (!Int64.TryParse(inAccount.Trim(), out temp))
+            // Parsing only checks the format: digits alone, no sign. Sixteen digits always fit in
+            // a long, so a length-valid account cannot overflow.
+            if (!Int64.TryParse(inAccount.Trim(), System.Globalization.NumberStyles.None, null, out temp))
             {
                 MessageBox.Show(CultureInfo.GetLanMessage(CultureInfo.UI.sAccountFormat, idApi.Language), CultureInfo.GetLanMessage(CultureInfo.UI.sDESC_ATTENTION, idApi.Language), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;

@@ -55,8 +55,8 @@ namespace TalvoZo.form
 
         public void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Set before closing, so FormClosing reports OK.
-            IsTaskCompleted = true;
+            // Set before closing, so FormClosing reports OK, unless the call threw.
+            IsTaskCompleted = e.Error == null;
             if (e.Error != null)
             {
                 MessageBox.Show(cardApi.validate(e.Error.Message));

@@ -92,8 +92,6 @@ namespace TalvoZo.form
         // background operation.
         public void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Set before every branch, so any close after the worker ends reports OK.
-            IsTaskCompleted = true;
             // First, handle the case where the operation was canceled.
             if (e.Cancelled)
             {
@@ -104,10 +102,14 @@ namespace TalvoZo.form
             if (e.Error != null)
             {
                 MessageBox.Show(idApi.validate(e.Error.Message));
+                // Closed with the task still not completed, so the caller sees Cancel.
+                this.Close();
                 return;
             }
 
-            // Finally, handle the case where the operation succeeded.
+            // Finally, handle the case where the operation succeeded. Only then is the task
+            // completed, so closing reports OK.
+            IsTaskCompleted = true;
             this.Close();
         }
         private void frmWaitID_FormClosing(object sender, FormClosingEventArgs e)
