@@ -7,14 +7,20 @@ namespace TalvoZo.Tests
 {
     public class IDApiTests
     {
+        /// <summary>Pays from account 0012345678901 of the first bank and keeps the receipt.</summary>
+        static int Pay(IDApi api)
+        {
+            return Run(() => api.PayTaxID(),
+                Enter("frmQryConfirmID", "txtAccount", "0012345678901", "btnOK"),
+                Click("frmResultID", "btnOK"),
+                Answer(DialogResult.Yes));
+        }
+
         [Fact]
         public void PaysFromAnAccountThenFindsNothingOwed()
         {
             IDApi api = NewTax(new IDApi(), "1500");
-            Assert.Equal(0, Run(() => api.PayTaxID(),
-                Enter("frmQryConfirmID", "txtAccount", "0012345678901", "btnOK"),
-                Click("frmResultID", "btnOK"),
-                Answer(DialogResult.Yes)));
+            Assert.Equal(0, Pay(api));
             Assert.Equal("4001", api.Rcode);
             Assert.Equal("004", api.bankID);
             Assert.Equal("1500", api.TxnAmount);
@@ -39,10 +45,7 @@ namespace TalvoZo.Tests
         public void PaysAnAmountGivenWithLeadingSpaces()
         {
             IDApi api = NewTax(new IDApi(), "        1500");
-            Assert.Equal(0, Run(() => api.PayTaxID(),
-                Enter("frmQryConfirmID", "txtAccount", "0012345678901", "btnOK"),
-                Click("frmResultID", "btnOK"),
-                Answer(DialogResult.Yes)));
+            Assert.Equal(0, Pay(api));
             Assert.Equal("00000001500", api.PayedAmount);
         }
 
