@@ -53,39 +53,39 @@ namespace TalvoZo
                 LastStan = "0000000000";
 
                 #region 確認交易資料
-                frmTxnConfirmCard f0 = new frmTxnConfirmCard(this);
+                frmTxnConfirmCard frmTxnConfirmCard1 = new frmTxnConfirmCard(this);
                 // The card number is padded to 16 characters so that the four Substring calls
                 // below cannot run past the end when the number is shorter. For example, a
                 // 15-digit number gains a trailing space in its last group.
                 CardNo = CardNo.PadRight(16);
-                f0.lblCardNoIn.Text = CardNo.Substring(0, 4);
-                f0.lblCardNoIn1.Text = CardNo.Substring(4, 4);
-                f0.lblCardNoIn2.Text = CardNo.Substring(8, 4);
-                f0.lblCardNoIn3.Text = CardNo.Substring(12, 4);
+                frmTxnConfirmCard1.lblCardNoIn.Text = CardNo.Substring(0, 4);
+                frmTxnConfirmCard1.lblCardNoIn1.Text = CardNo.Substring(4, 4);
+                frmTxnConfirmCard1.lblCardNoIn2.Text = CardNo.Substring(8, 4);
+                frmTxnConfirmCard1.lblCardNoIn3.Text = CardNo.Substring(12, 4);
                 // ExpiredDate is shown with its two halves swapped: "2708" is displayed as
                 // "08/27". At least 4 characters are needed here, or Substring throws and the
                 // outer catch returns 1.
-                f0.lblExpiredDateIn.Text = ExpiredDate.Substring(2, 2) + "/"
-                                           + ExpiredDate.Substring(0, 2);
-                f0.lblTaxAmountIn.Text = TaxAmount;
-                if (f0.ShowDialog() == DialogResult.Cancel)
+                frmTxnConfirmCard1.lblExpiredDateIn.Text = ExpiredDate.Substring(2, 2) + "/"
+                                                           + ExpiredDate.Substring(0, 2);
+                frmTxnConfirmCard1.lblTaxAmountIn.Text = TaxAmount;
+                if (frmTxnConfirmCard1.ShowDialog() == DialogResult.Cancel)
                 {
-                    f0.Dispose();
+                    frmTxnConfirmCard1.Dispose();
                     MessageCode = ErrorCode.URERROR_OTHER_CANCELED;
                     ErrorMessage = CultureInfo.GetLanMessage(CultureInfo.UI.sERROR_OTHER_CANCELED, Language);
                     rtnV = 2;
                     return rtnV;
                 }
-                f0.Dispose();
+                frmTxnConfirmCard1.Dispose();
                 #endregion
 
                 #region 送交易資料到財金端(透過國庫端)
                 // This dialog triggers the host exchange (CardTxn), which reports its outcome only
                 // through fields on this object. That is why ErrorMessage is checked right after
                 // the dialog closes.
-                frmWaitCard f1 = new frmWaitCard(this);
-                f1.ShowDialog();
-                f1.Dispose();
+                frmWaitCard frmWaitCard1 = new frmWaitCard(this);
+                frmWaitCard1.ShowDialog();
+                frmWaitCard1.Dispose();
 
                 // A non-empty ErrorMessage means the exchange itself failed (validation, network
                 // or parsing), so the Rcode is not examined.
@@ -237,8 +237,8 @@ namespace TalvoZo
                     // The first 4 characters of the response data are the data length in
                     // hexadecimal. For example, "008C" is 140 and selects the long layout below.
                     int bDATALen = Convert.ToInt16(apiSpec.RepDataStr.Substring(0, 4), 16);
-                    string statno = string.Empty;
-                    string txamt = string.Empty;
+                    string stan = string.Empty;
+                    string txnNo = string.Empty;
                     string authcode = string.Empty;
                     // A short reply (under 140) only carries Stan, TxnNo and authcode; Stan and
                     // TxnNo are kept. Only the long layout includes the previous transaction
@@ -246,11 +246,11 @@ namespace TalvoZo
                     if (bDATALen < 140)
                     {
                         //Stan
-                        statno = Encoding.Default.GetString(responseArray, 2, 10);
+                        stan = Encoding.Default.GetString(responseArray, 2, 10);
                         //TxnNo
-                        txamt = Encoding.Default.GetString(responseArray, 12, 7);
-                        Stan = statno;
-                        TxnNo = txamt;
+                        txnNo = Encoding.Default.GetString(responseArray, 12, 7);
+                        Stan = stan;
+                        TxnNo = txnNo;
 
                         //如果是一般錯誤
                         if (Rcode == ErrorCode.RCODE_9998)
@@ -266,11 +266,11 @@ namespace TalvoZo
                     else
                     {
                         //Stan
-                        statno = Encoding.Default.GetString(responseArray, 2, 10);
+                        stan = Encoding.Default.GetString(responseArray, 2, 10);
                         //authcode
                         authcode = Encoding.Default.GetString(responseArray, 12, 14);
                         //TxnNo
-                        txamt = Encoding.Default.GetString(responseArray, 26, 7);
+                        txnNo = Encoding.Default.GetString(responseArray, 26, 7);
 
                         // The Last* fields describe a transaction that already exists on the host.
                         // PayTaxCard compares LastStan with all zeros to tell whether such a

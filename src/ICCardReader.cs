@@ -264,7 +264,7 @@ namespace TalvoZo
             this.m_ICApi = icapi;
             ReaderNames = new List<string>();
             // Only one reader state is tracked. It is filled from SelectedReaderName by
-            // IitialReaderState.
+            // InitialReaderState.
             rs = new SCARD_READERSTATE[1];
         }
 
@@ -353,7 +353,7 @@ namespace TalvoZo
             return 0;
         }
 
-        public int IitialReaderState()
+        public int InitialReaderState()
         {
             rs[0].ReaderName = SelectedReaderName;
             rs[0].UserData = IntPtr.Zero;
@@ -404,7 +404,7 @@ namespace TalvoZo
         public int ListReaders(IntPtr ContextHandle, ref uint uErrCode, ref string sErrMessage,
                                 out List<string> ReaderList)
         {
-            uint sReaderGroup = 0;
+            uint uReaderListLen = 0;
             byte[] ReadersList = null;
             ReaderList = new List<string>();
 
@@ -416,16 +416,16 @@ namespace TalvoZo
             }
 
             // The first call passes a null buffer, so only the required length comes back in
-            // sReaderGroup. The second call fills a buffer of exactly that size.
-            uErrCode = SCardListReaders(ContextHandle, null, null, ref sReaderGroup);
+            // uReaderListLen. The second call fills a buffer of exactly that size.
+            uErrCode = SCardListReaders(ContextHandle, null, null, ref uReaderListLen);
             if (uErrCode != SCARD_S_SUCCESS)
             {
                 sErrMessage = GetErrorMessage(uErrCode);
                 return -1;
             }
 
-            ReadersList = new byte[(int)sReaderGroup];
-            uErrCode = SCardListReaders(ContextHandle, null, ReadersList, ref sReaderGroup);
+            ReadersList = new byte[(int)uReaderListLen];
+            uErrCode = SCardListReaders(ContextHandle, null, ReadersList, ref uReaderListLen);
 
             if (uErrCode != SCARD_S_SUCCESS)
             {
@@ -437,7 +437,7 @@ namespace TalvoZo
             // extra '\0'. For example, "A\0B\0\0" yields "A" and "B". The loop stops when the
             // remaining text starts with the final terminator.
             string sReaderList = System.Text.Encoding.ASCII.GetString(ReadersList);
-            int sLen = (int)sReaderGroup;
+            int sLen = (int)uReaderListLen;
             char sTerminat = '\0';
             int iSeparator = -1;
             // A length of zero skips parsing and returns an empty list with success. InitialReader

@@ -31,8 +31,8 @@ namespace TalvoZo
         public string bankID = string.Empty;
         public string bankName = string.Empty;
         public string bankAccount = string.Empty;
-        public string qryRepDisply = string.Empty;
-        public string txnRepDisply = string.Empty;
+        public string qryRepDisplay = string.Empty;
+        public string txnRepDisplay = string.Empty;
 
 
         public IDApi()
@@ -59,7 +59,7 @@ namespace TalvoZo
                 ErrorMessage = string.Empty;
                 RcodeDesc = string.Empty;
                 bankID = bankName = bankAccount = string.Empty;
-                qryRepDisply = txnRepDisply = string.Empty;
+                qryRepDisplay = txnRepDisplay = string.Empty;
                 bankListURL = TaxUrl.TrimEnd('/') + "/BankList";
 
                 string msg = string.Empty;
@@ -159,7 +159,7 @@ namespace TalvoZo
             try
             {
                 byte[] responseArray = Exchange(CultureInfo.PCODE_IDQRY, GenTaxData(), CultureInfo.UI.sERROR_OTHER_HOST_QUERY);
-                qryRepDisply = apiSpec.RepDisplay;
+                qryRepDisplay = apiSpec.RepDisplay;
 
                 //Stan, TxnNo
                 Stan = Encoding.Default.GetString(responseArray, 2, 10);
@@ -194,8 +194,8 @@ namespace TalvoZo
                 string data = GenTaxData() + Stan.PadLeft(10, '0') + TxnNo.PadLeft(7, '0') + TxnAmount.PadLeft(11, '0')
                               + bankID.PadLeft(3, '0') + bankAccount.PadRight(16, ' ');
                 byte[] responseArray = Exchange(CultureInfo.PCODE_IDTXN, data, CultureInfo.UI.sERROR_OTHER_HOST_TRANS);
-                txnRepDisply = apiSpec.RepDisplay;
-                TxnReportHTML = txnRepDisply;
+                txnRepDisplay = apiSpec.RepDisplay;
+                TxnReportHTML = txnRepDisplay;
                 if (Rcode != ErrorCode.RCODE_4001)
                 {
                     return;

@@ -65,7 +65,7 @@ namespace TalvoZo
 
             // A zero timeout with an UNAWARE state returns the reader's present state at once,
             // so the UI thread is never blocked waiting for the card.
-            this.m_Reader.IitialReaderState();
+            this.m_Reader.InitialReaderState();
             uint result = ICCardReader.SCardGetStatusChange(this.m_Reader.ContextHandle, 0, this.m_Reader.rs, 1);
             if (result != ICCardReader.SCARD_S_SUCCESS ||
                 (this.m_Reader.GetEventState() & ICCardReader.SCARD_STATE_PRESENT) == 0)

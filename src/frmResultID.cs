@@ -51,7 +51,7 @@ namespace TalvoZo
             this.btnExport.Text = CultureInfo.GetLanMessage(CultureInfo.UI.sExport, this.idApi.Language);
             // The receipt HTML is loaded from the API when the form loads, so it is shown in the
             // same pass as the localized captions.
-            this.DisplayHTML(this.idApi.txnRepDisply);
+            this.DisplayHTML(this.idApi.txnRepDisplay);
         }
 
         private void btnOK_Click(object sender, EventArgs e)

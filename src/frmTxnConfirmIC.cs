@@ -47,7 +47,7 @@ namespace TalvoZo
             this.InitializeComponent();
         }
 
-        private void frmConfirmIC2_Load(object sender, EventArgs e)
+        private void frmTxnConfirmIC_Load(object sender, EventArgs e)
         {
             this.Text = CultureInfo.GetLanMessage(CultureInfo.UI.sQueryConfirm, this.m_ICApi.Language);
             this.lblCYBERIO.Text = CultureInfo.GetLanMessage(CultureInfo.UI.sCYBERIO, this.m_ICApi.Language);
@@ -302,7 +302,7 @@ namespace TalvoZo
             base.ShowIcon = false;
             base.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "請確認繳稅資料";
-            base.Load += new EventHandler(this.frmConfirmIC2_Load);
+            base.Load += new EventHandler(this.frmTxnConfirmIC_Load);
             this.flowLayoutPanel1.ResumeLayout(false);
             this.tableLayoutPanel1.ResumeLayout(false);
             this.tableLayoutPanel1.PerformLayout();

@@ -106,7 +106,7 @@ namespace TalvoZo.form
 
 
             //顯示查詢結果
-            DisplayHTML(idApi.qryRepDisply);
+            DisplayHTML(idApi.qryRepDisplay);
 
             //Rcode!=4001時關閉確認按鈕
             if (!CheckQryResultOK())
