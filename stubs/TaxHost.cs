@@ -131,7 +131,7 @@ namespace TaxHostStub
 
             if (mac != "2.0.0.2\0")
             {
-                return Reply(pcode, sKey, "9998", Z(17), "Version " + mac.TrimEnd('\0'), null);
+                return Reply(pcode, sKey, "9998", Zeros(17), "Version " + mac.TrimEnd('\0'), null);
             }
             switch (pcode)
             {
@@ -162,7 +162,7 @@ namespace TaxHostStub
 
             if (string.CompareOrdinal(data.Substring(80, 4), now.Substring(2, 4)) < 0)
             {
-                return Reply("7040", sKey, "0101", stan + txnNo + Z(14), "Card expired " + data.Substring(80, 4), null);
+                return Reply("7040", sKey, "0101", stan + txnNo + Zeros(14), "Card expired " + data.Substring(80, 4), null);
             }
 
             Payment last;
@@ -170,14 +170,14 @@ namespace TaxHostStub
             {
                 string rcode = (last.CardNo == cardNo && last.TxnAmount == amount) ? "4001" : "4002";
                 string lastFields = last.Stan + last.TxnAmount + last.CardNo.PadRight(16) + last.AuthCode + last.Datetime;
-                return Reply("7040", sKey, rcode, Z(10) + Z(14) + Z(7) + "    "
-                             + lastFields + Z(48), "Paid before, Stan " + last.Stan, null);
+                return Reply("7040", sKey, rcode, Zeros(10) + Zeros(14) + Zeros(7) + "    "
+                             + lastFields + Zeros(48), "Paid before, Stan " + last.Stan, null);
             }
 
             string authCode = (Math.Abs((long)(cardNo + stan).GetHashCode()) % 1000000).ToString("D6");
             paid[tax] = new Payment { Total = long.Parse(amount), Stan = stan, TxnAmount = amount, CardNo = cardNo, AuthCode = authCode, Datetime = now };
             return Reply("7040", sKey, "4001", stan + authCode.PadLeft(14, '0') + txnNo + "    "
-                         + Z(10) + Z(11) + new string(' ', 16) + Z(6) + Z(14)
+                         + Zeros(10) + Zeros(11) + new string(' ', 16) + Zeros(6) + Zeros(14)
                          + stan + txnNo + amount + authCode + now,
                          "Card " + cardNo + " paid " + long.Parse(amount) + ", Stan " + stan, null);
         }
@@ -191,12 +191,12 @@ namespace TaxHostStub
             paid.TryGetValue(tax, out last);
             long owed = Math.Max(0, taxAmount - (last == null ? 0 : last.Total));
             string stan = NextStan(), txnNo = NextTxnNo();
-            string lastStan = last == null ? Z(10) : last.Stan;
+            string lastStan = last == null ? Zeros(10) : last.Stan;
             string nextKey = TripleDES.GenerateKey();
             queries[stan + txnNo] = new Query { Tax = tax, NextKey = nextKey, Owed = owed };
 
             string fields = pcode == "7010"
-                ? stan + txnNo + Now() + "    " + lastStan + (last == null ? Z(14) : last.Datetime)
+                ? stan + txnNo + Now() + "    " + lastStan + (last == null ? Zeros(14) : last.Datetime)
                   + (owed * 100).ToString("D16") + data.Substring(0, 5) + data.Substring(15, 8) + data.Substring(54, 8)
                   + (taxAmount * 100).ToString("D14") + "        "
                 : stan + txnNo + owed.ToString("D11") + lastStan;
@@ -226,7 +226,7 @@ namespace TaxHostStub
             payment.Stan = newStan;
             payment.TxnAmount = amount;
             payment.CardNo = string.Empty;
-            payment.AuthCode = Z(6);
+            payment.AuthCode = Zeros(6);
             payment.Datetime = now;
 
             string display = "<html><body><h3>Receipt</h3><p>Tax " + Escape(tax) + "</p><p>Paid " + query.Owed + " from bank " + bank
@@ -267,7 +267,7 @@ namespace TaxHostStub
             return System.Security.SecurityElement.Escape(text);
         }
 
-        static string Z(int length)
+        static string Zeros(int length)
         {
             return new string('0', length);
         }
