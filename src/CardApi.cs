@@ -105,7 +105,7 @@ namespace TalvoZo
                     // With 4001, an all-zero LastStan means there is no prior transaction and the
                     // payment succeeded. Any other LastStan means the host is reporting an earlier
                     // payment, and 4 is returned.
-                    case "4001":
+                    case ErrorCode.RCODE_4001:
                         if (LastStan != "0000000000")
                         {
                             MessageCode = ErrorCode.URERROR_OTHER_FAILURE;
@@ -118,7 +118,7 @@ namespace TalvoZo
                         }
                         break;
 
-                    case "9998":
+                    case ErrorCode.RCODE_9998:
                         MessageCode = ErrorCode.URERROR_OTHER_FAILURE;
                         ErrorMessage = CultureInfo.GetLanMessage(CultureInfo.UI.sERROR_OTHER_VERSION_ERROR, Language);
                         rtnV = 3;
@@ -182,7 +182,7 @@ namespace TalvoZo
             {
                 #region 送訊息內容
                 apiSpec.bDATA = GenCardTxnData();
-                apiSpec.PCODE = "7040";
+                apiSpec.PCODE = CultureInfo.PCODE_CARDTXN;
                 apiSpec.ClientVersion = Version;
                 string S_Request = apiSpec.GenerateRequest();
                 // Encoding.Default is the system ANSI code page, so this code assumes it matches
@@ -243,7 +243,7 @@ namespace TalvoZo
                     // A short reply (under 140) only carries Stan, TxnNo and authcode; Stan and
                     // TxnNo are kept. Only the long layout includes the previous transaction
                     // fields and the current result fields.
-                    if (bDATALen < 140)
+                    if (bDATALen < CultureInfo.CARDTXN_LEN)
                     {
                         //Stan
                         stan = Encoding.Default.GetString(responseArray, 2, 10);

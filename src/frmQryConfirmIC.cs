@@ -83,7 +83,7 @@ namespace TalvoZo
                 m_ICApi.Rcode = string.Copy(_rcode);
                 // OK is disabled for any RCODE other than "4001", but the 118-character branch
                 // below re-enables it, so that branch decides.
-                if (!_rcode.Equals("4001"))
+                if (!_rcode.Equals(ICApi.ErrorCode.RCODE_4001))
                 {
                     this.btnOK.Enabled = false;
                     this.btnCancel.Enabled = true;

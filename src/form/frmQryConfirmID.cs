@@ -141,7 +141,7 @@ namespace TalvoZo.form
         private bool CheckQryResultOK()
         {
             // Only Rcode "4001" counts as a successful query.
-            if (idApi.Rcode != "4001")
+            if (idApi.Rcode != IDApi.ErrorCode.RCODE_4001)
                 return false;
 
             //驗證TxAmount

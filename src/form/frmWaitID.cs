@@ -44,10 +44,10 @@ namespace TalvoZo.form
             // the dialog closes almost at once.
             switch (idApi.pcode)
             {
-                case "7050":
+                case CultureInfo.PCODE_IDQRY:
                     lblWait.Text = CultureInfo.GetLanMessage(CultureInfo.UI.sWaitValidation, idApi.Language);
                     break;
-                case "7060":
+                case CultureInfo.PCODE_IDTXN:
                     lblWait.Text = CultureInfo.GetLanMessage(CultureInfo.UI.sWaitTransaction, idApi.Language);
                     break;
                 default:
@@ -73,13 +73,13 @@ namespace TalvoZo.form
             switch (idApi.pcode)
             {
                 //identity verification
-                case "7050":
+                case CultureInfo.PCODE_IDQRY:
                     // This runs on the worker thread, not the UI thread; any exception thrown here
                     // reaches RunWorkerCompleted as e.Error.
                     idApi.Query();
                     break;
                 //pay tax
-                case "7060":
+                case CultureInfo.PCODE_IDTXN:
                     idApi.Txn();
                     break;
                 default:
