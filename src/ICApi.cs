@@ -277,9 +277,7 @@ namespace TalvoZo
                 m_Reader = new ICCardReader(this);
                 ResetParameter();  //此為清空屬性欄位值
 
-                frmReader frmReader1;
-
-                using (frmReader1 = new frmReader(this))
+                using (frmReader frmReader1 = new frmReader(this))
                 {
                     //初始化讀卡機
                     if (m_Reader == null)  //完全沒任何卡機資訊
@@ -310,7 +308,7 @@ namespace TalvoZo
                         if (frmReader1.ShowDialog() == DialogResult.Cancel)
                         {
                             MessageCode = ErrorCode.URERROR_USER_CANCELED;
-                            ErrorMessage = CultureInfo.GetLanMessage(CultureInfo.UI.sERROR_USER_CANCELED, Language); ;
+                            ErrorMessage = CultureInfo.GetLanMessage(CultureInfo.UI.sERROR_USER_CANCELED, Language);
                             return 2;
                         }
                     }
@@ -324,7 +322,7 @@ namespace TalvoZo
                     if (frmChkCardInsert1.ShowDialog() == DialogResult.Cancel)
                     {
                         MessageCode = ErrorCode.URERROR_OTHER_CANCELED;
-                        ErrorMessage = CultureInfo.GetLanMessage(CultureInfo.UI.sERROR_OTHER_CANCELED, Language); ;
+                        ErrorMessage = CultureInfo.GetLanMessage(CultureInfo.UI.sERROR_OTHER_CANCELED, Language);
                         return 2;
                     }
                 }
@@ -337,7 +335,7 @@ namespace TalvoZo
                     if (frmQryVerifyPIN1.ShowDialog() == DialogResult.Cancel)
                     {
                         MessageCode = ErrorCode.URERROR_OTHER_CANCELED;
-                        ErrorMessage = CultureInfo.GetLanMessage(CultureInfo.UI.sERROR_OTHER_CANCELED, Language); ;
+                        ErrorMessage = CultureInfo.GetLanMessage(CultureInfo.UI.sERROR_OTHER_CANCELED, Language);
                         return 2;
                     }
                 }
@@ -348,7 +346,7 @@ namespace TalvoZo
                 string msg = string.Empty;
                 if (!(CheckTxnData(out msg)))
                 {
-                    ErrorMessage = string.Copy(msg);
+                    ErrorMessage = msg;
                     MessageCode = ErrorCode.URERROR_OTHER_FAILURE;
                     return 1;
                 }

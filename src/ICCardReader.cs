@@ -323,12 +323,12 @@ namespace TalvoZo
             // 0x3000 sets FORMAT_MESSAGE_FROM_SYSTEM (0x1000) and FORMAT_MESSAGE_ARGUMENT_ARRAY
             // (0x2000), so the text comes from the system table. A message longer than the
             // 100-character buffer is not returned, and the result is then empty.
-            FormatMessage(0x00000000 | 0x00000000 | 0x00003000,
+            FormatMessage(0x00003000,
                           IntPtr.Zero,
                           uErrorCode,
                           0x00000000,
                           msgBuffer,
-                          (uint)100,
+                          100,
                           Arguments);
             return msgBuffer.ToString();
         }
@@ -820,7 +820,7 @@ namespace TalvoZo
                             break;
                         case 2:
                             //key
-                            EF1001_arr.Add(string.Copy(s));
+                            EF1001_arr.Add(s);
                             n++;
                             break;
                         default:

@@ -21,9 +21,9 @@ namespace TalvoZo
         {
             public const long URERROR_OTHER_CANCELED = CultureInfo.ERROR_OTHER_CANCELED;
             public const long URERROR_USER_CANCELED = CultureInfo.ERROR_USER_CANCELED;
-            public const long URERROR_OTHER_FAILURE = unchecked((long)0x80110016L);
-            public const long URERROR_OTHER_NOT_USED = unchecked((long)0x80110017L);
-            public const long URERROR_OTHER_INVALID_PARM = unchecked((long)0x80110018L);
+            public const long URERROR_OTHER_FAILURE = 0x80110016L;
+            public const long URERROR_OTHER_NOT_USED = 0x80110017L;
+            public const long URERROR_OTHER_INVALID_PARM = 0x80110018L;
             public const uint ERROR_OTHER_NO_NEED = 0x80110019;
             public const string RCODE_4001 = "4001";
             public const string RCODE_9998 = "9998";

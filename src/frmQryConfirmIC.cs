@@ -80,7 +80,7 @@ namespace TalvoZo
 
                 m_QueryRep = this.m_ICApi.QueryRepXml;
                 string _rcode = m_QueryRep.SelectSingleNode("/MSG_REP/RCODE").InnerText;
-                m_ICApi.Rcode = string.Copy(_rcode);
+                m_ICApi.Rcode = _rcode;
                 // OK is disabled for any RCODE other than "4001", but the 118-character branch
                 // below re-enables it, so that branch decides.
                 if (!_rcode.Equals(ICApi.ErrorCode.RCODE_4001))
@@ -90,23 +90,19 @@ namespace TalvoZo
                 }
 
                 
-                string rcode_desc;
-                rcode_desc = m_QueryRep.SelectSingleNode("/MSG_REP/RCODE_DESC").InnerText;
+                string rcode_desc = m_QueryRep.SelectSingleNode("/MSG_REP/RCODE_DESC").InnerText;
                 // RCODE_DESC is plain hex of UTF-16 text. DISPLAY and DATA are first decrypted
                 // with QueryKey.
                 m_ICApi.RcodeDesc = Encoding.Unicode.GetString(TripleDES.FromHexString(rcode_desc));
 
                 //HTML Display
-                string Display;
-                Display = m_QueryRep.SelectSingleNode("/MSG_REP/DISPLAY").InnerText;
+                string Display = m_QueryRep.SelectSingleNode("/MSG_REP/DISPLAY").InnerText;
                 string strHTML = Encoding.Unicode.GetString(TripleDES.FromHexString(TripleDES.Decrypt3DES2HexString(Display, this.m_ICApi.QueryKey))); 
                 this.DisplayHTML(strHTML);
 
                 //EF1002 node
-                string strEFNode1002;
-                strEFNode1002 = m_QueryRep.SelectSingleNode("/MSG_REP/DATA").InnerText;
-                string strEF1002;
-                strEF1002 = TripleDES.Decrypt3DES2HexString(strEFNode1002, this.m_ICApi.QueryKey);
+                string strEFNode1002 = m_QueryRep.SelectSingleNode("/MSG_REP/DATA").InnerText;
+                string strEF1002 = TripleDES.Decrypt3DES2HexString(strEFNode1002, this.m_ICApi.QueryKey);
 
                 //Stan
                 Int16 sLen;
@@ -134,18 +130,18 @@ namespace TalvoZo
                     string[] values = Regex.Split(LAsciiData, regString, RegexOptions.Singleline);
                  
                     STAN = values[1];
-                    TxnNo = values[2].ToString();
-                    LLastSTAN = values[5].ToString();
-                    LTranAmt = values[7].ToString();
+                    TxnNo = values[2];
+                    LLastSTAN = values[5];
+                    LTranAmt = values[7];
 
-                    m_ICApi.Stan = string.Copy(STAN);
+                    m_ICApi.Stan = STAN;
                     // The 16-character field is divided by 100 with integer division and padded to
                     // 11 digits, e.g. "0000000000012345" becomes 123 and then "00000000123".
                     m_ICApi.TxnAmount = string.Format("{0:D11}", Convert.ToInt64(LTranAmt)/100);
-                    m_ICApi.LastStan = string.Copy(LLastSTAN);
+                    m_ICApi.LastStan = LLastSTAN;
                     
-                    m_ICApi.TxnNo = string.Copy(TxnNo);
-                    m_ICApi.Rcode = string.Copy(_rcode);              
+                    m_ICApi.TxnNo = TxnNo;
+                    m_ICApi.Rcode = _rcode;              
                     // Tax amount minus amount still owed, e.g. 500 - 123 gives "00000000377". A
                     // negative result keeps its minus sign before the 11 digits.
                     m_ICApi.PayedAmount = string.Format("{0:D11}", Convert.ToInt64(this.m_ICApi.TaxAmount.Trim()) - Convert.ToInt64(m_ICApi.TxnAmount.Trim()));
@@ -158,7 +154,7 @@ namespace TalvoZo
                         isNeedPay = false;
                         this.btnCancel.Enabled = false;
                         this.btnOK.Enabled = true;
-                        m_ICApi.MessageCode = (long)ICApi.ErrorCode.ERROR_OTHER_NO_NEED;
+                        m_ICApi.MessageCode = ICApi.ErrorCode.ERROR_OTHER_NO_NEED;
                         m_ICApi.ErrorMessage = CultureInfo.GetLanMessage(CultureInfo.UI.sERROR_OTHER_NO_NEED, m_ICApi.Language);
                         if (m_ICApi.RcodeDesc == string.Empty)
                         {
