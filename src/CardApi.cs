@@ -292,7 +292,7 @@ namespace TalvoZo
                         // amount has its leading zeros removed, so "00000001500" becomes "1500".
                         if (long.TryParse(TxnAmount.Trim(), out lTXamount))
                         {
-                            TxnAmount = Convert.ToString(Convert.ToInt64(TxnAmount.Trim()));
+                            TxnAmount = Convert.ToString(lTXamount);
                         }
                         else
                         {
@@ -367,7 +367,7 @@ namespace TalvoZo
                     }
                 }
 
-                if (validate == true)
+                if (validate)
                 {
                     // A card number must be non-blank and at most 16 characters. A shorter number
                     // is padded with trailing spaces to fill the 16-character field.

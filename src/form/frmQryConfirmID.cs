@@ -153,7 +153,7 @@ namespace TalvoZo.form
             long temp = 0;
             if (Int64.TryParse(idApi.TxnAmount.Trim(), out temp))
             {
-                if (System.Convert.ToInt64(idApi.TxnAmount.Trim()) <= 0)
+                if (temp <= 0)
                     return false;
             }
             else
